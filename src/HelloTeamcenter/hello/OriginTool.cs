@@ -420,7 +420,7 @@ namespace HelloTeamcenter.hello
                 int index = 0;
                 int count = 0;
                 //循环行
-                while (index< bomMsgBeanList.Count-1)
+                while (count == 0 || index < bomMsgBeanList.Count - 1)
                 {
                     Point3d insertPoint = new Point3d(0,0,0);
                     //判断循环是第几页，灭页29行

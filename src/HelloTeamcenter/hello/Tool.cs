@@ -16,7 +16,7 @@ using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.EditorInput;
 using ZwSoft.ZwCAD.Geometry;
 using ZwSoft.ZwCAD.Runtime;
-using ZSE;
+using ImanQuery = Teamcenter.Soa.Client.Model.Strong.ImanQuery;
 using ZwSoft.ZwCAD.ApplicationServices;
 
 namespace HelloTeamcenter.hello

@@ -375,7 +375,8 @@ namespace Teamcenter.Hello
                         {
                             ApplicationServices.DocumentCollection acdc=ApplicationServices.Application.DocumentManager;
 
-                            acdc.Open(dwgPath, false);
+                            acdc.Open(dwgPath, !hasRight);
+                            hasRight = true;
                         }
                         else
                         {
@@ -1571,6 +1572,7 @@ namespace Teamcenter.Hello
             ticketInput.Dataset = gx_dataset;
             ticketInput.CreateNewVersion = false;
             ticketInput.DatasetFileInfos = datasetFileInfos;
+            new FileManagementUtility(Session.getConnection()).PutFiles(new Teamcenter.Services.Loose.Core._2006_03.FileManagement.GetDatasetWriteTicketsInputData[] { ticketInput });
             flag = true;
             ModelObject[] datacontainer = { gx_dataset };
             dmService.RefreshObjects(datacontainer);
@@ -1880,6 +1882,7 @@ namespace Teamcenter.Hello
                             ticketInput.Dataset = drawDataset1;
                             ticketInput.CreateNewVersion = false;
                             ticketInput.DatasetFileInfos = datasetFileInfos;
+                            new FileManagementUtility(Session.getConnection()).PutFiles(new Teamcenter.Services.Loose.Core._2006_03.FileManagement.GetDatasetWriteTicketsInputData[] { ticketInput });
                             ed1.WriteMessage("DateSet check in successful\n");
                             ModelObject[] datacontainer = { drawDataset1 };
                             dmService.RefreshObjects(datacontainer);
@@ -1922,6 +1925,10 @@ namespace Teamcenter.Hello
 
         public void layout()
         {
+            if (loginuser != null)
+                SessionService.getService(Session.getConnection()).Logout();
+            loginuser = null;
+            hadlogin = false;
         }
 
 

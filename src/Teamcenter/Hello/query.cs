@@ -85,6 +85,9 @@ namespace Teamcenter.Hello
                 return null;
             }
 
+            foundObjects = execute(queryService, itemRevQuery, new String[] { "Item ID", "Revision" }, new String[] { itemId, revId });
+            if (foundObjects.Length > 0)
+                itemRev = foundObjects[0];
             return itemRev;
         }
         //====================================================================================
@@ -147,7 +150,27 @@ namespace Teamcenter.Hello
                 return null;
             }
 
+            foundObjects = execute(queryService, itemQuery, new String[] { "Item ID" }, new String[] { itemId });
+            if (foundObjects.Length > 0)
+                item = foundObjects[0];
             return item;
+        }
+
+        /// <summary>
+        /// Executes a saved query with the given entries and values; returns the objects found.
+        /// </summary>
+        private static ModelObject[] execute(SavedQueryService queryService, ImanQuery query, String[] entries, String[] values)
+        {
+            Services.Strong.Query._2007_06.SavedQuery.SavedQueryInput[] inputs = new Services.Strong.Query._2007_06.SavedQuery.SavedQueryInput[1];
+            inputs[0] = new Services.Strong.Query._2007_06.SavedQuery.SavedQueryInput();
+            inputs[0].Query = query;
+            inputs[0].MaxNumToReturn = 25;
+            inputs[0].LimitListCount = 0;
+            inputs[0].LimitList = new ModelObject[0];
+            inputs[0].Entries = entries;
+            inputs[0].Values = values;
+            inputs[0].MaxNumToInflate = 25;
+            return queryService.ExecuteSavedQueries(inputs).ArrayOfResults[0].Objects;
         }
 
         /// <summary>
