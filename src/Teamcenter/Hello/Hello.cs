@@ -2678,6 +2678,7 @@ namespace Teamcenter.Hello
             String modelBlockMxn = "mxn";
 
             Database mDb = HostApplicationServices.WorkingDatabase;
+            ed = ApplicationServices.Application.DocumentManager.MdiActiveDocument.Editor;
             using (Transaction transaction = mDb.TransactionManager.StartTransaction())
             {
                 BlockTable mBlkTable = transaction.GetObject(mDb.BlockTableId, OpenMode.ForRead) as BlockTable;
