@@ -10,7 +10,7 @@ namespace HelloTeamcenter.Tests
         static readonly string Temp = System.Environment.GetEnvironmentVariable("TEMP");
 
         [Fact]
-        public void Set_path_type_records_the_type_of_the_active_drawing_only_when_dwg_type_txt_is_there()
+        public void Set_path_type_records_the_latest_type_of_the_active_drawing_only_when_dwg_type_txt_is_there()
         {
             using (var cad = new Cad())
             {
@@ -22,6 +22,11 @@ namespace HelloTeamcenter.Tests
                 cad.Hello.setPathType();
                 Assert.Equal("GB", Teamcenter.Hello.Hello.pathType[cad.Document.Name]);
                 Assert.False(File.Exists(Temp + "/dwg_type.txt"));
+
+                // A second type for the same drawing replaces the first.
+                File.WriteAllText(Temp + "/dwg_type.txt", "ISO\n");
+                cad.Hello.setPathType();
+                Assert.Equal("ISO", Teamcenter.Hello.Hello.pathType[cad.Document.Name]);
             }
         }
 

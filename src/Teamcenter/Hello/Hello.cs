@@ -144,7 +144,7 @@ namespace Teamcenter.Hello
                 StreamReader sr = new StreamReader(file_type, false);
                 string type = sr.ReadLine();
                 ed.WriteMessage("Type Count =" + pathType.Count);
-                pathType.Add(document1.Name,type);
+                pathType[document1.Name] = type;
                 ed.WriteMessage("Type Count ="+ pathType.Count);
                 sr.Close();
                 File.Delete(file_type);
