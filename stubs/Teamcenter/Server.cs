@@ -140,12 +140,7 @@ namespace TcStub
                         string[] ir = r.GetAttribute("represents").Split('/');
                         Relate(FindItems(ir[0]).First().L("revision_list").First(x => x.S("item_revision_id") == ir[1]), rev, "TC_Is_Represented_By");
                     }
-                    if (r.GetAttribute("released") != "")
-                    {
-                        SObj st = New("ReleaseStatus", "ReleaseStatus", "TCM Released", owner);
-                        rev.L("release_status_list").Add(st);
-                        rev.P["date_released"] = st.P["date_released"] = DateTime.Parse(r.GetAttribute("released"));
-                    }
+                    Release(rev, r.GetAttribute("released"), owner);
                     foreach (XmlElement d in r.SelectNodes("dataset"))
                     {
                         SObj ds = NewDataset(d.GetAttribute("type"), d.GetAttribute("name"), owner);
@@ -154,9 +149,19 @@ namespace TcStub
                         File.WriteAllText(tmp, d.InnerText);
                         PutFile(ds, tmp, d.GetAttribute("ref"), true, null);
                         File.Delete(tmp);
+                        Release(ds, d.GetAttribute("released"), owner);
                     }
                 }
             }
+        }
+
+        /// <summary>Gives the object the status "TCM Released" of that date (none when the date is empty).</summary>
+        void Release(SObj o, string date, SObj owner)
+        {
+            if (date == "") return;
+            SObj st = New("ReleaseStatus", "ReleaseStatus", "TCM Released", owner);
+            o.L("release_status_list").Add(st);
+            o.P["date_released"] = st.P["date_released"] = DateTime.Parse(date);
         }
 
         static string DataFile()
