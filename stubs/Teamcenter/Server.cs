@@ -135,10 +135,16 @@ namespace TcStub
                                             : NewRev(item, r.GetAttribute("id"), owner);
                     item = rev.R("items_tag");
                     foreach (XmlElement p in r.SelectNodes("prop")) rev.P[p.GetAttribute("name")] = p.GetAttribute("value");
+                    foreach (XmlAttribute a in r.SelectNodes("form/@*")) Secondaries(rev, "IMAN_master_form_rev")[0].P[a.Name] = a.Value;
+                    foreach (XmlElement c in r.SelectNodes("child"))
+                    {
+                        var occ = new Occ { Rev = FindRev(c.GetAttribute("rev")) };
+                        foreach (XmlAttribute a in c.Attributes) if (a.Name != "rev") occ.A[a.Name] = a.Value;
+                        Bvr(rev, "view", new Sess { Db = this, User = owner }).Occs.Add(occ);
+                    }
                     if (r.GetAttribute("represents") != "")
                     {
-                        string[] ir = r.GetAttribute("represents").Split('/');
-                        Relate(FindItems(ir[0]).First().L("revision_list").First(x => x.S("item_revision_id") == ir[1]), rev, "TC_Is_Represented_By");
+                        Relate(FindRev(r.GetAttribute("represents")), rev, "TC_Is_Represented_By");
                     }
                     if (r.GetAttribute("released") != "")
                     {
@@ -189,6 +195,8 @@ namespace TcStub
 
         public SObj FindUser(string id) { return All.FirstOrDefault(o => o.Cls == "User" && o.S("user_id") == id); }
         public IEnumerable<SObj> FindItems(string id) { return All.Where(o => o.Cls == "Item" && o.S("item_id") == id).ToList(); }
+        /// <summary>A revision named "item id/revision id".</summary>
+        SObj FindRev(string idRev) { string[] ir = idRev.Split('/'); return FindItems(ir[0]).First().L("revision_list").First(x => x.S("item_revision_id") == ir[1]); }
         public bool IsDba(SObj user) { string[] c; return user != null && creds.TryGetValue(user.S("user_id"), out c) && c[1] == "dba"; }
 
         public SObj Login(string user, string password, string group, string role)
