@@ -65,7 +65,7 @@ namespace HelloTeamcenter.Tests
                 cad.Hello.updateBomFromTc();
                 Assert.Equal(new[] { "明细表结构创建完毕，BOM更新完成！", "明细表结构创建完毕，BOM更新完成！" }, boxes.Texts);
                 Assert.Equal("序号 代号 名称 数量 材料 备注", string.Join(" ", cad.Blocks("1-明细栏表头").Single().Values));
-                Assert.Equal(new[] { "1 HT-1002 底板 2 焊接", "2 HT-1003 立柱 4 无" }, Rows(cad));
+                Assert.Equal(new[] { "1 HT-4002 底板 2 焊接", "2 HT-4003 立柱 4 无" }, Rows(cad));
             }
         }
 
@@ -80,7 +80,7 @@ namespace HelloTeamcenter.Tests
                 Console.SetIn(new StringReader("0,0\n"));
                 cad.Hello.updateBomFromTc();
                 Assert.Single(cad.Blocks("1-明细栏表头"));
-                Assert.Equal(new[] { "1 HT-1003 立柱 1 外购" }, Rows(cad));
+                Assert.Equal(new[] { "1 HT-4003 立柱 1 外购" }, Rows(cad));
             }
         }
     }
