@@ -480,7 +480,7 @@ namespace Teamcenter.Hello
                                 {
                                     ImanFile file = refObjects[ii] as ImanFile;
                                     ModelObject[] fileArray = { file };
-                                    string[] fileAttr = { "Original_file_name" };
+                                    string[] fileAttr = { "original_file_name" };
                                     dmService.RefreshObjects(fileArray);
                                     dmService.GetProperties(fileArray, fileAttr);
 
