@@ -47,15 +47,15 @@ namespace HelloTeamcenter.Tests
             System.Windows.Forms.Application.OpenForms.OfType<T>().LastOrDefault(f => !f.IsDisposed);
 
         /// <summary>LOGIN, then the dialog's boxes filled and OK pressed.</summary>
-        public void Login(string user = "zhangsan", string password = "123456")
+        public void Login(string user = "zhangsan", string password = "123456", string group = "dba", string role = "DBA")
         {
             Hello.login();
             var login = OpenForm<form.Login>();
             login.textBox1.Text = "http://localhost:7001/tc";
             login.textBox2.Text = user;
             login.textBox3.Text = password;
-            login.textBox4.Text = "dba";
-            login.textBox5.Text = "DBA";
+            login.textBox4.Text = group;
+            login.textBox5.Text = role;
             login.button1.PerformClick();
             // The test runner's ApplicationBase lacks the trailing separator that a host's has.
             typeof(Teamcenter.Hello.Hello).GetField("xmlpath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Base);
