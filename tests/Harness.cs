@@ -112,7 +112,8 @@ namespace HelloTeamcenter.Tests
                     return;
                 Texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
                 List<Button> buttons = box.Controls.OfType<Button>().ToList();
-                Button button = this.answers.Count > 0 ? buttons.First(b => b.Text == this.answers.Dequeue()) : buttons[0];
+                string answer = this.answers.Count > 0 ? this.answers.Dequeue() : buttons[0].Text;
+                Button button = buttons.First(b => b.Text == answer);
                 typeof(Button).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
             };
             timer.Start();

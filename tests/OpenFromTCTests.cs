@@ -76,7 +76,7 @@ namespace HelloTeamcenter.Tests
         public void Search_finds_an_item_by_id_and_opens_its_latest_drawing()
         {
             using (var cad = new Cad())
-            using (var boxes = new MessageBoxes("Yes"))
+            using (var boxes = new MessageBoxes("Yes", "No"))
             {
                 cad.Login();
                 Browse(cad).button2.PerformClick();
@@ -86,7 +86,9 @@ namespace HelloTeamcenter.Tests
                 Assert.Equal(new object[] { "DWG-2001  底座" }, search.listBox1.Items.Cast<object>());
                 search.listBox1.SelectedIndex = 0;
                 search.button2.PerformClick();
+                Assert.Equal(new[] { "您是否确定打开该图纸？", "是否签出？" }, boxes.Texts);
                 Assert.Equal("B", cad.Blocks("标题栏").Single()["版本"]);
+                Assert.False(cad.Document.IsReadOnly);
             }
         }
     }

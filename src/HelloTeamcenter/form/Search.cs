@@ -11,7 +11,7 @@ namespace HelloTeamcenter.form
     using ModelObject = Teamcenter.Soa.Client.Model.ModelObject;
 
     /// <summary>
-    /// 按 ID、名称、类型、所有者查找零组件，并打开选中零组件最新版本的 D5DWG 图纸。
+    /// 按 ID、名称、类型、所有者查找零组件，并像“打开”一样打开选中零组件最新版本的 D5DWG 图纸（只读或签出）。
     /// </summary>
     public partial class Search : Form
     {
@@ -122,7 +122,21 @@ namespace HelloTeamcenter.form
 
             objs = new ModelObject[] { dataset };
             dmService.RefreshObjects(objs);
-            dmService.GetProperties(objs, new string[] { "ref_list" });
+            dmService.GetProperties(objs, new string[] { "is_modifiable", "checked_out", "ref_list" });
+            bool readOnly = !dataset.Is_modifiable;
+            if (readOnly && MessageBox.Show("您没有修改权限，是否以只读方式打开？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            {
+                return;
+            }
+            if (!readOnly && MessageBox.Show("是否签出？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+            {
+                if (dataset.Checked_out.Equals("Y"))
+                {
+                    MessageBox.Show("对不起，文件已签出！请确认文件签入后执行此操作");
+                    return;
+                }
+                Teamcenter.Services.Strong.Core.ReservationService.getService(Teamcenter.ClientX.Session.getConnection()).Checkout(objs, "", "");
+            }
             ModelObject[] refList = dataset.Ref_list;
             TC.ImanFile refer = refList[0] as TC.ImanFile;
             dmService.GetProperties(new ModelObject[] { refer }, new string[] { "original_file_name" });
@@ -132,7 +146,7 @@ namespace HelloTeamcenter.form
             File.SetAttributes(dwgPath, FileAttributes.Normal);//设置为可编辑
 
             this.Close();
-            ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.Open(dwgPath, false);
+            ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.Open(dwgPath, readOnly);
         }
     }
 }
