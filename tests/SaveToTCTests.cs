@@ -84,13 +84,13 @@ namespace HelloTeamcenter.Tests
         }
 
         [Fact]
-        public void Save_to_a_node_that_is_not_a_plain_folder_is_refused()
+        public void Save_as_to_a_node_that_is_not_a_plain_folder_is_refused()
         {
             using (var cad = new Cad())
             using (var boxes = new MessageBoxes("OK"))
             {
                 cad.Login();
-                cad.Hello.savetotc();
+                cad.Hello.saveas();
                 var dialog = Cad.OpenForm<form.SaveToTC>();
                 dialog.treeView1.SelectedNode = dialog.treeView1.Nodes[0];
                 dialog.button1.PerformClick();
