@@ -40,7 +40,7 @@ namespace HelloTeamcenter.Tests
         }
 
         /// <summary>Each BOM line under the revision, as "item id×quantity×remark".</summary>
-        static string[] Children(ItemRevision rev)
+        internal static string[] Children(ItemRevision rev)
         {
             var window = StructureManagementService.getService(Session.getConnection())
                 .CreateBOMWindows(new[] { new CreateBOMWindowsInfo { ItemRev = rev } }).Output[0];
@@ -124,7 +124,7 @@ namespace HelloTeamcenter.Tests
                 Retype(cad, "标题栏", "名称", "支架总成", "支架总成B");
                 Retype(cad, "标题栏", "设计", "张三", "李四");
                 Retype(cad, "标题栏", "材料", "Q235", "45");
-                Retype(cad, "明细栏", "数量", "4", "6");
+                Retype(cad, "1-明细栏填写内容", "数量", "4", "6");
                 cad.Hello.savetotc();
                 Assert.Equal(new[] { "是否刷新BOM", "找到对应标题栏Item，是否更新？",
                     "当前标题栏图纸:材料属性值45与系统内:material属性值Q235不一致,是否覆盖系统内属性?", "是否刷新BOM" }, boxes.Texts);

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using Teamcenter.Hello;
+using Teamcenter.Soa.Client.Model.Strong;
 using Xunit;
 using CadApplication = ZwSoft.ZwCAD.ApplicationServices.Application;
 
@@ -53,10 +55,10 @@ namespace HelloTeamcenter.Tests
         }
 
         [Fact]
-        public void Update_bom_from_tc_replaces_the_parts_list_with_a_header_and_the_bom_lines()
+        public void Update_bom_from_tc_replaces_the_parts_list_with_a_header_and_the_bom_lines_that_save_to_tc_reads()
         {
             using (var cad = new Cad())
-            using (var boxes = new MessageBoxes("OK", "OK"))
+            using (var boxes = new MessageBoxes("OK", "OK", "Yes", "No", "No", "Yes"))
             {
                 cad.Login();
                 OpenDrawingOf(cad, "HT-4001");
@@ -66,6 +68,12 @@ namespace HelloTeamcenter.Tests
                 Assert.Equal(new[] { "明细表结构创建完毕，BOM更新完成！", "明细表结构创建完毕，BOM更新完成！" }, boxes.Texts);
                 Assert.Equal("序号 代号 名称 数量 材料 备注", string.Join(" ", cad.Blocks("1-明细栏表头").Single().Values));
                 Assert.Equal(new[] { "1 HT-4002 底板 2 焊接", "2 HT-4003 立柱 4 无" }, Rows(cad));
+
+                // SAVE_TO_TC counts the rows UPDATE_BOM_FROM_TC wrote, and its BOM refresh keeps them.
+                cad.Hello.savetotc();
+                Assert.Equal("是否刷新BOM", boxes.Texts.Last());
+                Assert.Contains("明细栏个数为:2", cad.Output);
+                Assert.Equal(new[] { "HT-4002×2×焊接", "HT-4003×4×无" }, SaveToTCTests.Children((ItemRevision)Query.queryItemRevByID("HT-4001", "A")));
             }
         }
 
