@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using S8.Services.Strong.Bypass;
@@ -46,9 +47,21 @@ namespace HelloTeamcenter.Tests
             return p.Elements.GetInteger("/Rotate") % 180 == 0 ? w + "x" + h : h + "x" + w;
         }).ToArray();
 
-        /// <summary>Every page draws an image (the plot itself draws nothing).</summary>
-        static bool Watermarked(string pdf) => PdfReader.Open(pdf, PdfDocumentOpenMode.Import).Pages.Cast<PdfPage>()
-            .All(p => p.Resources.Elements.GetDictionary("/XObject") != null);
+        /// <summary>
+        /// Every page draws the watermark (the plot itself draws nothing): an image XObject of the size of the plug-in's
+        /// SY resource, among the page's XObjects or inside one of its form XObjects (a merged page is drawn as a form).
+        /// </summary>
+        static bool Watermarked(string pdf)
+        {
+            var sy = (System.Drawing.Bitmap)typeof(Teamcenter.Hello.Hello).Assembly.GetType("HelloTeamcenter.Properties.Resources")
+                .GetProperty("SY", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            bool Draws(PdfDictionary resources) =>
+                resources?.Elements.GetDictionary("/XObject") is PdfDictionary xobjects && xobjects.Elements.Keys.Select(k => xobjects.Elements.GetDictionary(k))
+                    .Any(x => x.Elements.GetName("/Subtype") == "/Image"
+                        ? x.Elements.GetInteger("/Width") == sy.Width && x.Elements.GetInteger("/Height") == sy.Height
+                        : Draws(x.Elements.GetDictionary("/Resources")));
+            return PdfReader.Open(pdf, PdfDocumentOpenMode.Import).Pages.Cast<PdfPage>().All(p => Draws(p.Elements.GetDictionary("/Resources")));
+        }
 
         /// <summary>The server's PDF datasets under JK8PdfFileRelation of DR-1000/A, their ref_list loaded.</summary>
         static Dataset[] PdfDatasets()
@@ -138,6 +151,7 @@ namespace HelloTeamcenter.Tests
                 cad.Login();
                 cad.Hello.savePDFToTcTest();
                 Assert.Equal(new[] { "297x420", "297x210" }, Pages(Temp + "/TEST.pdf"));
+                Assert.True(Watermarked(Temp + "/TEST.pdf"));
                 Assert.Empty(PdfDatasets());
             }
         }
