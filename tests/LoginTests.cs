@@ -6,13 +6,13 @@ namespace HelloTeamcenter.Tests
     public class LoginTests
     {
         [Fact]
-        public void Login_with_the_right_password_keeps_the_user_and_writes_login_ini()
+        public void Login_with_the_right_password_keeps_the_user_and_writes_login_ini_without_the_password()
         {
             using (var cad = new Cad())
             {
                 cad.Login();
                 Assert.Contains("登录成功", cad.Output);
-                Assert.Equal("http://localhost:7001/tc|zhangsan|123456|dba|DBA||",
+                Assert.Equal("http://localhost:7001/tc|zhangsan||dba|DBA||",
                     File.ReadAllText(System.Environment.GetEnvironmentVariable("TEMP") + "/login.ini").Trim());
                 cad.Hello.openformtc();
                 Assert.NotNull(Cad.OpenForm<form.OpenFromTC>());

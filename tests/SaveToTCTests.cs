@@ -139,6 +139,24 @@ namespace HelloTeamcenter.Tests
         }
 
         [Fact]
+        public void Save_of_a_drawing_whose_revision_is_not_on_the_server_leaves_the_other_revision()
+        {
+            using (var cad = new Cad())
+            using (var boxes = new MessageBoxes("Yes"))
+            {
+                cad.Login();
+                Retype(cad, "标题栏", "图号", "HT-1001", "HT-4001");
+                Retype(cad, "标题栏", "版本", "A", "B");
+                cad.Hello.savetotc();
+                Assert.Equal(new[] { "找到对应标题栏Item，是否更新？" }, boxes.Texts);
+                Assert.Contains("Item没有对应版本", cad.Output);
+                var rev = (ItemRevision)Query.queryItemRevByID("HT-4001", "A");
+                Assert.Equal(new[] { "李四" }, Get(rev, "object_desc"));
+                Assert.Equal(new[] { "HT-4002×2×焊接", "HT-4003×4×无" }, Children(rev));
+            }
+        }
+
+        [Fact]
         public void Save_of_a_drawing_whose_revision_is_released_is_refused()
         {
             using (var cad = new Cad())

@@ -18,7 +18,7 @@ namespace HelloTeamcenter.form
         public Login()
         {
             this.InitializeComponent();
-            // 上次成功登录时 Hello 写下的 地址|用户|密码|组|角色||
+            // 上次成功登录时 Hello 写下的 地址|用户||组|角色||（不存密码）
             string login_ini = System.Environment.GetEnvironmentVariable("TEMP") + "\\login.ini";
             if (File.Exists(login_ini))
             {

@@ -21,9 +21,8 @@ namespace Teamcenter.ClientX
 				String uid = objects[i].Uid;
 				String type = objects[i].GetType().Name;
 				String objectString = "";
-				// Matches only the exact runtime class name, so derived types print without
-				// display text.
-				if (objects[i].GetType().Name.Equals("WorkspaceObject"))
+				// Workspace objects, of whatever subtype, print with their display text.
+				if (objects[i] is Teamcenter.Soa.Client.Model.Strong.WorkspaceObject)
 				{
 					ModelObject wo = (ModelObject)objects[i];
 					// If object_string isn't loaded, the line still prints with empty text.

@@ -204,14 +204,14 @@ namespace Teamcenter.Hello
                 loginfrom.Hide();
                 if(File.Exists(login_ini)){
                     StreamWriter myfile = new StreamWriter(login_ini, false);
-                    myfile.WriteLine(loginfrom.m_WebAddress+"|"+loginfrom.username+"|"+loginfrom.password+
+                    myfile.WriteLine(loginfrom.m_WebAddress+"|"+loginfrom.username+"|"+
                         "|"+loginfrom.usergroup+"|"+loginfrom.userrole+"||");
                     myfile.Close();
 
                 }else{
                     FileStream myfs = new FileStream(login_ini,FileMode.Create,FileAccess.Write);    
                     StreamWriter myfile = new StreamWriter(myfs);
-                    myfile.WriteLine(loginfrom.m_WebAddress+"|"+loginfrom.username+"|"+loginfrom.password+
+                    myfile.WriteLine(loginfrom.m_WebAddress+"|"+loginfrom.username+"|"+
                         "|"+loginfrom.usergroup+"|"+loginfrom.userrole+"||");
                     myfile.Close();
                     myfs.Close();
@@ -932,6 +932,7 @@ namespace Teamcenter.Hello
                                     {
                                         break;
                                     }
+                                    revision = null;
                                 }
                                 if (revision == null)
                                 {
@@ -1126,6 +1127,7 @@ namespace Teamcenter.Hello
                                                 {
                                                     break;
                                                 }
+                                                rev = null;
                                             }
                                         }
                                         if (rev == null)
@@ -1811,7 +1813,7 @@ namespace Teamcenter.Hello
 
                                     CreateOrUpdateFormsResponse response1 =
                                         dmService.CreateOrUpdateForms(
-                                            formInfos);
+                                            new Teamcenter.Services.Strong.Core._2007_01.DataManagement.FormInfo[] { forminfo });
                                     ed1.WriteMessage("update form attributes sucessful!\n");
                                 }
                                 catch (Schemas.Soa._2006_03.Exceptions.ServiceException ex)
@@ -2476,6 +2478,7 @@ namespace Teamcenter.Hello
                                     {
                                         break;
                                     }
+                                    rev = null;
                                 }
                             }
                             if (rev != null)
@@ -2575,13 +2578,15 @@ namespace Teamcenter.Hello
                                                     if (boms == null || boms.Length < 1)
                                                     {
                                                         ed1.WriteMessage("没有BOM结构" + "\n");
+                                                        smService.CloseBOMWindows(windows);
                                                         System.Windows.Forms.MessageBox.Show("没有BOM结构，结束BOM更新！", "提示");
                                                     }
                                                     else
                                                     {
                                                         List<BomMsgBean> bomMsgList = new List<BomMsgBean>();
                                                         ed1.WriteMessage("得到的ChildLines的数量：=" + boms.Length + "\n");
-                                                        getBomStruct(dmService, 1, topLine, bomMsgList);
+                                                        int index = 1;
+                                                        getBomStruct(dmService, ref index, topLine, bomMsgList);
                                                         for (int j = 0; j < bomMsgList.Count; j++)
                                                         {
                                                             BomMsgBean bomMsgBean = (BomMsgBean)bomMsgList[j];
@@ -2604,7 +2609,7 @@ namespace Teamcenter.Hello
             }
         }
 
-        private void getBomStruct(DataManagementService dmService, int index, BOMLine topBomline,
+        private void getBomStruct(DataManagementService dmService, ref int index, BOMLine topBomline,
                                List<BomMsgBean> bomMsgList)
         {
             DataManagementService refreshDmService = dmService;
@@ -2662,7 +2667,7 @@ namespace Teamcenter.Hello
                     else
                     {
                         usrbean.CodeNo = "";
-                        getBomStruct(dmService, index, cline, bomMsgList);
+                        getBomStruct(dmService, ref index, cline, bomMsgList);
                     }
 
                 }
@@ -2872,7 +2877,7 @@ namespace Teamcenter.Hello
 
                                     CreateOrUpdateFormsResponse response1 =
                                         dmService.CreateOrUpdateForms(
-                                            formInfos);
+                                            new Teamcenter.Services.Strong.Core._2007_01.DataManagement.FormInfo[] { forminfo });
                                     ed1.WriteMessage("update form attributes sucessful!\n");
                                 }
                                 catch (Schemas.Soa._2006_03.Exceptions.ServiceException e)
@@ -3143,6 +3148,8 @@ namespace Teamcenter.Hello
             catch (System.Exception e)
             {
                 ed1.WriteMessage(e.Message);
+                if (bomViewRev != null)
+                    rService.Checkin(new ModelObject[] { bomViewRev });
                 return false;
             }
 
