@@ -236,19 +236,20 @@ namespace BrisaVia
 
                                     // Finish the sheet
                                     pe.EndPage(null);
+                                    plotSetting.Dispose();
                                     ppd.SheetProgressPos = 100;
                                     ppd.OnEndSheet();
                                     // Counts from 1, so it reaches printFrame.Length on the last
                                     // frame.
                                     numSheets += 1;
                                 }
-                            }
 
-                            // Finish the document and the plot
-                            pe.EndDocument(null);
-                            ppd.PlotProgressPos = 100;
-                            ppd.OnEndPlot();
-                            pe.EndPlot(null);
+                                // Finish the document and the plot
+                                pe.EndDocument(null);
+                                ppd.PlotProgressPos = 100;
+                                ppd.OnEndPlot();
+                                pe.EndPlot(null);
+                            }
                         }
                     }
                 }

@@ -66,10 +66,11 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public DBObject GetObject(OpenMode mode) => O;
     }
 
-    public class DBObject
+    public class DBObject : IDisposable
     {
         public ObjectId ObjectId => new ObjectId(this);
         public void RemoveField() { }
+        public void Dispose() { }
     }
 
     public class Entity : DBObject
