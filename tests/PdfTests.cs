@@ -170,6 +170,19 @@ namespace HelloTeamcenter.Tests
         }
 
         [Fact]
+        public void CymeTia_MultiSheetPlot_restores_BACKGROUNDPLOT_after_a_watermarked_plot()
+        {
+            using (var cad = new Cad())
+            {
+                Open(cad.Folder, A3);
+                cad.Login();
+                CadApplication.SetSystemVariable("BACKGROUNDPLOT", (short)2);
+                Assert.Equal("OUT.pdf", new CymeTia.PrintDwg(cad.Document).MultiSheetPlot("OUT"));
+                Assert.Equal((short)2, CadApplication.GetSystemVariable("BACKGROUNDPLOT"));
+            }
+        }
+
+        [Fact]
         public void BrisaVia_MultiSheetPlot_plots_its_built_in_frames_next_to_the_drawing()
         {
             using (var cad = new Cad())

@@ -175,9 +175,13 @@ namespace CymeTia
             catch (System.Exception)
             {
                 ed.WriteMessage("转换PDF出现异常");
-                // On failure, returns the path that would have been written even if it does not
-                // exist or is partial. The stamper and reader are not closed on this path.
-                return outputfilepath;
+                // On failure, the stamper and reader are closed and the exception goes on to the
+                // caller, so no missing or partial file is merged.
+                if (null != pdfStamper)
+                    pdfStamper.Close();
+                if (null != pdfRead)
+                    pdfRead.Close();
+                throw;
             }
 
         }
@@ -196,12 +200,14 @@ namespace CymeTia
             {
                 //一个空的的文档对象
                 Spire.Pdf.PdfDocument outpdf = new Spire.Pdf.PdfDocument();
+                List<Spire.Pdf.PdfDocument> pdfs = new List<Spire.Pdf.PdfDocument>();
 
                 //迭代需要合并的PDF，加入的文档对象
                 for (int i = 0; i < fileList.Count; i++)
                 {
                     Spire.Pdf.PdfDocument pdf = new Spire.Pdf.PdfDocument();
                     pdf.LoadFromFile(fileList[i]);
+                    pdfs.Add(pdf);
 
                     // Zero margins keep the template at the page origin, so the sheet is not
                     // shifted or scaled.
@@ -210,6 +216,10 @@ namespace CymeTia
                 }
 
                 outpdf.SaveToFile(outMergeFile);
+                outpdf.Close();
+                // The loaded files are closed only after the pages drawn from them are saved.
+                foreach (Spire.Pdf.PdfDocument pdf in pdfs)
+                    pdf.Close();
             }
         }
 
@@ -376,6 +386,7 @@ namespace CymeTia
                             pe.EndGenerateGraphics(null);
                             //完成对每个图幅的打印，此时骨架将会写入PlotPageInfo  
                             pe.EndPage(null);
+                            plSet.Dispose();
                             //全部完成 
                             ppd.SheetProgressPos = 100;
                             //关闭进度条对象 
@@ -415,13 +426,11 @@ namespace CymeTia
                 {
                     PrintDoc.Editor.WriteMessage("\nAnother plot is in progress.");
                 }
-                // Restoration happens only on normal exit. An exception before this point leaves
-                // BACKGROUNDPLOT at 0.
-                Application.SetSystemVariable("BACKGROUNDPLOT", bgp);
                 trans.Commit();
             }
             finally
             {
+                Application.SetSystemVariable("BACKGROUNDPLOT", bgp);
                 if (null != trans)
                     trans.Dispose();
                 
@@ -493,9 +502,8 @@ namespace CymeTia
                         try
                         {
                             int finishCount = 1;
-                            // Returning here skips the BACKGROUNDPLOT restore and the commit,
-                            // though the finally blocks still dispose the dialog, engine and
-                            // transaction.
+                            // Returning here skips the commit, though the finally blocks still
+                            // dispose the dialog, engine and transaction and restore BACKGROUNDPLOT.
                             if (frames.Length < 1) return "";
                             foreach (PrintFrame frame in frames)
                             {
@@ -624,6 +632,7 @@ namespace CymeTia
                                 pe.EndGenerateGraphics(null);
                                 //完成对每个图幅的打印，此时骨架将会写入PlotPageInfo  
                                 pe.EndPage(null);
+                                plSet.Dispose();
                                 //全部完成 
                                 ppd.SheetProgressPos = 100;
                                 //关闭进度条对象 
@@ -652,7 +661,7 @@ namespace CymeTia
                             // result falls through and returns the unwatermarked "1.PDF" path.
                             if(PDFWatermark(outFilePath, outFilePath.Replace("1.PDF", ".pdf"),0,0, frames))
                             {
-                                return outFilePath.Replace("1.PDF", ".pdf");
+                                outFilePath = outFilePath.Replace("1.PDF", ".pdf");
                             }
                         }
 
@@ -669,11 +678,11 @@ namespace CymeTia
                 {
                     PrintDoc.Editor.WriteMessage("\nAnother plot is in progress.");
                 }
-                Application.SetSystemVariable("BACKGROUNDPLOT", bgp);
                 trans.Commit();
             }
             finally
             {
+                Application.SetSystemVariable("BACKGROUNDPLOT", bgp);
                 if (null != trans)
                     trans.Dispose();
                
@@ -812,7 +821,7 @@ namespace CymeTia
             }
             catch (System.Exception ex)
             {
-                ex.Message.Trim();
+                ed.WriteMessage("\n" + ex.Message.Trim() + "\n");
                 return false;
             }
             finally

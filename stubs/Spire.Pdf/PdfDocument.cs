@@ -55,6 +55,11 @@ namespace Spire.Pdf
         {
             Document.Save(filename);
         }
+
+        /// <summary>The file was read whole at LoadFromFile, so nothing is left to release.</summary>
+        public void Close()
+        {
+        }
     }
 
     /// <summary>The pages of a PdfDocument, 0-based.</summary>
