@@ -91,5 +91,20 @@ namespace HelloTeamcenter.Tests
                 Assert.Equal(new[] { "1 HT-4003 立柱 1 外购" }, Rows(cad));
             }
         }
+
+        [Fact]
+        public void Update_bom_from_tc_with_the_point_prompt_cancelled_places_no_header_or_rows()
+        {
+            using (var cad = new Cad())
+            using (var boxes = new MessageBoxes("OK"))
+            {
+                cad.Login();
+                OpenDrawingOf(cad, "HT-2001");
+                Console.SetIn(new StringReader("\n"));
+                cad.Hello.updateBomFromTc();
+                Assert.Empty(cad.Blocks("1-明细栏表头"));
+                Assert.Empty(Rows(cad));
+            }
+        }
     }
 }

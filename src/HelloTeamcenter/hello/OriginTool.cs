@@ -432,8 +432,9 @@ namespace HelloTeamcenter.hello
                         jeopt.Message = "选取插入的点:";
                         //获取第一个点
                         jeget = ed.GetPoint(jeopt);
-                        // jeget.Status is not checked, so if the user cancels the pick, the
-                        // default point value is used as the insertion point.
+                        // A cancelled pick ends the insertion; no header or row is placed for it.
+                        if (jeget.Status != PromptStatus.OK)
+                            return flag;
                         insertPoint = jeget.Value;
                         ed.WriteMessage(" x="+ insertPoint.X + " y="+insertPoint.Y+" z="+insertPoint.Z);
                         tran = db.TransactionManager.StartTransaction();
