@@ -220,9 +220,11 @@ namespace HelloTeamcenter.hello
                                         if (attribinfo.Tag == "序号")
                                         {
                                             bominfo.Index = ((DBText)attribinfo).TextString;
-                                            // Convert.ToInt32 throws FormatException on an empty
-                                            // or non-numeric 序号, and that aborts the whole read.
-                                            bominfo.Index_num = Convert.ToInt32(bominfo.Index);
+                                            // An empty or non-numeric 序号 leaves Index_num at 0, as
+                                            // a row without that tag has, and the read goes on.
+                                            int index_num;
+                                            int.TryParse(bominfo.Index, out index_num);
+                                            bominfo.Index_num = index_num;
                                         }
                                         else if (attribinfo.Tag == "图号")
                                         {
