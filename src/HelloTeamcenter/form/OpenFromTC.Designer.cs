@@ -59,6 +59,7 @@ namespace HelloTeamcenter.form
             catch (Teamcenter.Soa.Exceptions.NotLoadedException exception2)
             {
                 this.ed.WriteMessage(exception2.Message);
+                return;
             }
             for (int i = 0; i < workspaceObjectArray.Length; i++)
             {
@@ -352,6 +353,7 @@ namespace HelloTeamcenter.form
                 catch (Teamcenter.Soa.Exceptions.NotLoadedException exception3)
                 {
                     this.ed.WriteMessage(exception3.Message);
+                    return;
                 }
                 for (int num7 = 0; num7 < workspaceObjectArray.Length; num7++)
                 {

@@ -46,8 +46,8 @@ namespace HelloTeamcenter.hello
             XmlDocument xmlDoc = null;
             XmlReader reader = null;
 
-            // Any exception is written to the command line and swallowed, so callers get a partly
-            // filled result with no exception to catch.
+            // Any exception is written to the command line and the caller gets null, as for an
+            // entry without blockname.
             try
             {
                 ed.WriteMessage("XML路径：" + filepath + "\n");
@@ -163,13 +163,13 @@ namespace HelloTeamcenter.hello
                 // harmless when called twice.
                 if (reader != null) reader.Close();
                 ed.WriteMessage(ex.Message + "\n");
+                return null;
             }
             finally
             {
                 if (reader != null) reader.Close();
             }
 
-            // Reached both after a successful read and after a swallowed exception.
             return titleinfo;
         }
         /// <summary>
@@ -506,7 +506,10 @@ namespace HelloTeamcenter.hello
 
                         }
                         else
+                        {
                             ed.WriteMessage("Item类型.xml文件配置不符合规范\n");
+                            continue;
+                        }
 
                         // Key and value are both the type name, so the table works as a set and
                         // duplicates collapse into one entry.

@@ -530,7 +530,7 @@ namespace HelloTeamcenter.hello
                 if (doclock != null) doclock.Dispose();
 
             }
-            // flag is never set to true here, so callers always receive false.
+            flag = true;
             return flag;
         }
 
@@ -872,11 +872,10 @@ namespace HelloTeamcenter.hello
                 return null;
             }
 
-            // Unlike the revision search, this does not return when the query is missing; it still
-            // executes with a null query.
             if (query == null)
             {
                 ed.WriteMessage("There is not an 'OriginSearchItemID' query.\n");
+                return null;
             }
 
             //4) 执行查询
@@ -955,6 +954,7 @@ namespace HelloTeamcenter.hello
             if (query == null)
             {
                 ed.WriteMessage("There is not an 'OriginSearchForItem' query.\n");
+                return null;
             }
 
             //4) 执行查询
@@ -1034,6 +1034,7 @@ namespace HelloTeamcenter.hello
             if (query == null)
             {
                 ed.WriteMessage("There is not an 'OriginSearchForUser' query.\n");
+                return null;
             }
 
             //4) 执行查询
@@ -1088,7 +1089,10 @@ namespace HelloTeamcenter.hello
             Teamcenter.Services.Strong.Core._2007_01.Session.MultiPreferencesResponse multiPreferencesResponse = sessionService.GetPreferences(spn);
             Teamcenter.Services.Strong.Core._2007_01.Session.ReturnedPreferences[] returnedPreferences = multiPreferencesResponse.Preferences;
 
-            tempPreferencetable.Add(returnedPreferences[0].Name, returnedPreferences[0].Values);
+            if (returnedPreferences.Length == 0)
+                tempPreferencetable.Add(prefername, new string[0]);
+            else
+                tempPreferencetable.Add(returnedPreferences[0].Name, returnedPreferences[0].Values);
 
             return tempPreferencetable;
             

@@ -440,6 +440,7 @@ namespace HelloTeamcenter.hello
             if (savedQuery == null)
             {
                 ed.WriteMessage("There is not an 'D5Item ID' query.\n");
+                return null;
             }
             SavedQueryResults results = new SavedQueryResults();
             try
@@ -501,6 +502,7 @@ namespace HelloTeamcenter.hello
             if (savedQuery == null)
             {
                 ed.WriteMessage("There is not an 'D5SearchForItem' query.\n");
+                return null;
             }
             //Execute the saved query
             SavedQueryResults results = new SavedQueryResults();
@@ -560,6 +562,7 @@ namespace HelloTeamcenter.hello
             if (savedQuery == null)
             {
                 ed.WriteMessage("There is not an 'D5SearchForUser' query.\n");
+                return null;
             }
             //Execute the saved query and print the result
             SavedQueryResults results = new SavedQueryResults();
@@ -620,6 +623,7 @@ namespace HelloTeamcenter.hello
             if (savedQuery == null)
             {
                 ed.WriteMessage("There is not an 'D5SearchForType' query.\n");
+                return null;
             }
             //Execute the saved query
             SavedQueryResults results = new SavedQueryResults();
@@ -664,7 +668,10 @@ namespace HelloTeamcenter.hello
             Teamcenter.Services.Strong.Core._2007_01.Session.MultiPreferencesResponse mpr = ss.GetPreferences(snp);
             Teamcenter.Services.Strong.Core._2007_01.Session.ReturnedPreferences[] rpref = mpr.Preferences;
             // The table is new and gets a single entry, so Add cannot hit a duplicate key here.
-            ht.Add(rpref[0].Name,rpref[0].Values);
+            if (rpref.Length == 0)
+                ht.Add(prefername, new String[0]);
+            else
+                ht.Add(rpref[0].Name,rpref[0].Values);
             return ht;
         }
 
