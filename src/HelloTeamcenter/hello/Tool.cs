@@ -220,9 +220,11 @@ namespace HelloTeamcenter.hello
                                         if (attribinfo.Tag == "序号")
                                         {
                                             bominfo.Index = ((DBText)attribinfo).TextString;
-                                            // Convert.ToInt32 throws FormatException on an empty
-                                            // or non-numeric 序号, and that aborts the whole read.
-                                            bominfo.Index_num = Convert.ToInt32(bominfo.Index);
+                                            // An empty or non-numeric 序号 leaves Index_num at 0, as
+                                            // a row without that tag has, and the read goes on.
+                                            int index_num;
+                                            int.TryParse(bominfo.Index, out index_num);
+                                            bominfo.Index_num = index_num;
                                         }
                                         else if (attribinfo.Tag == "图号")
                                         {
@@ -438,6 +440,7 @@ namespace HelloTeamcenter.hello
             if (savedQuery == null)
             {
                 ed.WriteMessage("There is not an 'D5Item ID' query.\n");
+                return null;
             }
             SavedQueryResults results = new SavedQueryResults();
             try
@@ -499,6 +502,7 @@ namespace HelloTeamcenter.hello
             if (savedQuery == null)
             {
                 ed.WriteMessage("There is not an 'D5SearchForItem' query.\n");
+                return null;
             }
             //Execute the saved query
             SavedQueryResults results = new SavedQueryResults();
@@ -558,6 +562,7 @@ namespace HelloTeamcenter.hello
             if (savedQuery == null)
             {
                 ed.WriteMessage("There is not an 'D5SearchForUser' query.\n");
+                return null;
             }
             //Execute the saved query and print the result
             SavedQueryResults results = new SavedQueryResults();
@@ -618,6 +623,7 @@ namespace HelloTeamcenter.hello
             if (savedQuery == null)
             {
                 ed.WriteMessage("There is not an 'D5SearchForType' query.\n");
+                return null;
             }
             //Execute the saved query
             SavedQueryResults results = new SavedQueryResults();
@@ -662,7 +668,10 @@ namespace HelloTeamcenter.hello
             Teamcenter.Services.Strong.Core._2007_01.Session.MultiPreferencesResponse mpr = ss.GetPreferences(snp);
             Teamcenter.Services.Strong.Core._2007_01.Session.ReturnedPreferences[] rpref = mpr.Preferences;
             // The table is new and gets a single entry, so Add cannot hit a duplicate key here.
-            ht.Add(rpref[0].Name,rpref[0].Values);
+            if (rpref.Length == 0)
+                ht.Add(prefername, new String[0]);
+            else
+                ht.Add(rpref[0].Name,rpref[0].Values);
             return ht;
         }
 
