@@ -142,6 +142,21 @@ namespace HelloTeamcenter.Tests
         }
 
         [Fact]
+        public void Save_pdf_to_tc_for_a_revision_the_item_lacks_uploads_nothing()
+        {
+            using (var cad = new Cad())
+            using (var boxes = new MessageBoxes())
+            {
+                Open(cad.Folder, null, File.ReadAllText(cad.Folder + "/sample.dwg").Replace("HT-1001", "DR-1000").Replace("\"版本\" text=\"A\"", "\"版本\" text=\"B\""));
+                cad.Login();
+                cad.Hello.savePDFToTc();
+                Assert.Contains("Item没有对应版本", cad.Output);
+                Assert.Empty(boxes.Texts);
+                Assert.Empty(PdfDatasets());
+            }
+        }
+
+        [Fact]
         public void Save_pdf_to_tc_test_merges_one_page_per_frame_into_TEMP_TEST_pdf()
         {
             using (var cad = new Cad())

@@ -93,15 +93,16 @@ namespace HelloTeamcenter.Tests
         }
 
         [Fact]
-        public void Update_bom_from_tc_with_the_point_prompt_cancelled_places_no_header_or_rows()
+        public void Update_bom_from_tc_with_the_point_prompt_cancelled_places_no_header_or_rows_and_reports_no_update()
         {
             using (var cad = new Cad())
-            using (var boxes = new MessageBoxes("OK"))
+            using (var boxes = new MessageBoxes())
             {
                 cad.Login();
                 OpenDrawingOf(cad, "HT-2001");
                 Console.SetIn(new StringReader("\n"));
                 cad.Hello.updateBomFromTc();
+                Assert.Empty(boxes.Texts);
                 Assert.Empty(cad.Blocks("1-明细栏表头"));
                 Assert.Empty(Rows(cad));
             }

@@ -1383,7 +1383,7 @@ namespace Teamcenter.Hello
                 {
                     SavedQueryResults resultItems = tool.getSearchItem(newItem);
                     ed1.WriteMessage("找到模板对象\n");
-                    if (resultItems.NumOfObjects > 0 && resultItems != null)
+                    if (resultItems != null && resultItems.NumOfObjects > 0)
                     {
                         Item item = resultItems.Objects[0] as Item;
                         filepath = downloadfile(item);
@@ -2593,7 +2593,8 @@ namespace Teamcenter.Hello
                                                             ed1.WriteMessage(bomMsgBean.toString());
                                                         }
                                                         smService.CloseBOMWindows(windows);
-                                                        mxlTool.insertBomMXL(bomMsgList);
+                                                        if (!mxlTool.insertBomMXL(bomMsgList))
+                                                            return;
                                                         ed1.WriteMessage("明细表结构创建完毕" + "\n");
                                                         System.Windows.Forms.MessageBox.Show("明细表结构创建完毕，BOM更新完成！", "提示");
                                                     }
